@@ -78,6 +78,51 @@ namespace BandObjectsLib
             int fSetFocus);
     }
 
+    [ComImport, Guid("00000114-0000-0000-C000-000000000046"),
+    InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IOleWindow
+    {
+        void GetWindow(out System.IntPtr phwnd);
+        void ContextSensitiveHelp([In] bool fEnterMode);
+    }
+
+    [ComImport, Guid("012dd920-7b26-11d0-8ca9-00a0c92dbfe8"),
+    InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IDockingWindow
+    {
+        void GetWindow(out System.IntPtr phwnd);
+        void ContextSensitiveHelp([In] bool fEnterMode);
+
+        void ShowDW([In] bool fShow);
+        void CloseDW([In] uint dwReserved);
+        void ResizeBorderDW(
+            System.IntPtr prcBorder,
+            [In, MarshalAs(UnmanagedType.IUnknown)]
+            object punkToolbarSite,
+            bool fReserved);
+    }
+
+    [ComImport, Guid("EB0FE172-1A3A-11D0-89B3-00A0C90A90AC"),
+    InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IDeskBand
+    {
+        void GetWindow(out System.IntPtr phwnd);
+        void ContextSensitiveHelp([In] bool fEnterMode);
+
+        void ShowDW([In] bool fShow);
+        void CloseDW([In] uint dwReserved);
+        void ResizeBorderDW(
+            System.IntPtr prcBorder,
+            [In, MarshalAs(UnmanagedType.IUnknown)]
+            object punkToolbarSite,
+            bool fReserved);
+
+        void GetBandInfo(
+            uint dwBandID,
+            uint dwViewMode,
+            ref DESKBANDINFO pdbi);
+    }
+
     [ComImport, Guid("68284faa-6a48-11d0-8c78-00c04fd918b4"),
     InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IInputObject

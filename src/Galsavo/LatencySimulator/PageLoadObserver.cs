@@ -55,6 +55,44 @@ namespace Galsavo.LatencySimulator
             HttpLog = new Dictionary<string, HttpRequestResponsePair>();
         }
 
+        /// <summary>
+        /// Joins the browser's navigation events and the COM utilities' request and response
+        /// events, so that each page load is logged and delayed.
+        /// </summary>
+        public void StartObserving(WebBrowserClass browser, IntPtr shellBrowserHwnd)
+        {
+            _browser = browser;
+            _shellBrowserHwnd = shellBrowserHwnd;
+
+            _comUtilLib = new UtilManClass();
+            _comUtilLib.OnStartManagedAPP += new _IUtilManEvents_OnStartManagedAPPEventHandler(ComUtilitiesLib_OnStartManagedAPP);
+            _comUtilLib.ManagedAppOnResponse += new _IUtilManEvents_ManagedAppOnResponseEventHandler(ComUtilitiesLib_ManagedAppOnResponse);
+            _comUtilLib.ManagedAppDataFullyRead += new _IUtilManEvents_ManagedAppDataFullyReadEventHandler(ComUtilitiesLib_ManagedAppDataFullyRead);
+            SetComUtilitiesLibWindowHook();
+
+            _browser.BeforeNavigate += new DWebBrowserEvents_BeforeNavigateEventHandler(Browser_BeforeNavigate);
+            _browser.ProgressChange += new DWebBrowserEvents2_ProgressChangeEventHandler(Browser_ProgressChange);
+
+            IsObserving = true;
+        }
+
+        /// <summary>
+        /// Undoes StartObserving and turns protocol management off, so responses are no longer
+        /// delayed.
+        /// </summary>
+        public void StopObserving()
+        {
+            _browser.BeforeNavigate -= new DWebBrowserEvents_BeforeNavigateEventHandler(Browser_BeforeNavigate);
+            _browser.ProgressChange -= new DWebBrowserEvents2_ProgressChangeEventHandler(Browser_ProgressChange);
+
+            _comUtilLib.OnStartManagedAPP -= new _IUtilManEvents_OnStartManagedAPPEventHandler(ComUtilitiesLib_OnStartManagedAPP);
+            _comUtilLib.ManagedAppOnResponse -= new _IUtilManEvents_ManagedAppOnResponseEventHandler(ComUtilitiesLib_ManagedAppOnResponse);
+            _comUtilLib.ManagedAppDataFullyRead -= new _IUtilManEvents_ManagedAppDataFullyReadEventHandler(ComUtilitiesLib_ManagedAppDataFullyRead);
+            _comUtilLib.HTTPprotocolManaged = _comUtilLib.HTTPSprotocolManaged = false;
+
+            IsObserving = false;
+        }
+
         public void OnPageLoadStart()
         {
             // Only the HTTP flag is checked, and both flags are switched on together the first

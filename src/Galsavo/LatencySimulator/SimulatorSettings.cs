@@ -52,24 +52,21 @@ namespace Galsavo.LatencySimulator
             try
             {
                 // Settings are read from Galsavo\Latency Simulator\Settings.xml under the roaming
-                // AppData folder. If that file does not exist, the freshly constructed instance is
-                // returned unchanged.
+                // AppData folder. If that file does not exist, opening it throws, and the catch
+                // block gives the fall back configuration.
                 string configFileDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Galsavo\Latency Simulator");
                 string configFileName = Path.Combine(configFileDir, "Settings.xml");
-                if (File.Exists(configFileName))
+                using (var s = new FileStream(configFileName, FileMode.Open))
                 {
-                    using (var s = new FileStream(configFileName, FileMode.Open))
-                    {
-                        var r = new XmlTextReader(s);
-                        // With no resolver, DTDs and external entities referenced by the file are
-                        // not fetched.
-                        r.XmlResolver = null;
+                    var r = new XmlTextReader(s);
+                    // With no resolver, DTDs and external entities referenced by the file are
+                    // not fetched.
+                    r.XmlResolver = null;
 
-                        var serializer = new XmlSerializer(typeof(SimulatorSettings));
-                        // If Deserialize throws, settings still points to the instance created
-                        // above, so the catch block fills that object in.
-                        settings = (SimulatorSettings)serializer.Deserialize(r);
-                    }
+                    var serializer = new XmlSerializer(typeof(SimulatorSettings));
+                    // If Deserialize throws, settings still points to the instance created
+                    // above, so the catch block fills that object in.
+                    settings = (SimulatorSettings)serializer.Deserialize(r);
                 }
             }
             catch (Exception)
@@ -77,7 +74,8 @@ namespace Galsavo.LatencySimulator
                 //A configuration couldn't be loaded, set the fall back configuration
                 settings.IndirectionFactor = 6.0;
 
-                // Any read or parse failure replaces the profiles with these four built-in ones.
+                // A missing file, or any read or parse failure, replaces the profiles with these four
+                // built-in ones.
                 // Bandwidth matches the descriptions in kbps (2048 = 2 × 1024 for 2Mbps), and
                 // Distance is in miles. The local profile sets neither, so they keep their
                 // defaults.

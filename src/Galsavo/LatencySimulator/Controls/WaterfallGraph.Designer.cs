@@ -87,8 +87,11 @@ namespace Galsavo.LatencySimulator.Controls {
         }
 
         void Observer_ResponseReceived(object sender, EventArgs e) {
-            Parent.Invalidate(true);
-            UpdateControlScrollers();
+            // Responses arrive on other threads, so the update is marshalled to the UI thread.
+            BeginInvoke((MethodInvoker)(() => {
+                Parent.Invalidate(true);
+                UpdateControlScrollers();
+            }));
         }
 
 
