@@ -85,7 +85,7 @@ namespace SHDocVw
                 }
                 catch (Exception e)
                 {
-                    StatusText = resources[i] + ": " + e.Message;
+                    StatusText = e.Message + ": " + resources[i];
                 }
 
                 if (_load == load && ProgressChange != null)
