@@ -111,7 +111,8 @@ namespace Galsavo.LatencySimulator.Tests
 
         static bool Loaded(Frame frame, int requests)
         {
-            return Pump(() => Find(frame, "PageLoadTimeLabel").Text.StartsWith("Loaded in") && Find(frame, "PageLoadTimeLabel").Text.EndsWith(", " + requests + " requests"));
+            Control label = Find(frame, "PageLoadTimeLabel");
+            return Pump(() => label.Text.StartsWith("Loaded in") && label.Text.EndsWith(", " + requests + " requests"));
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace SHDocVw
         /// <summary>
         /// The browser's temporary internet files.
         /// </summary>
-        public static readonly string CacheFolder = Path.Combine(Path.GetTempPath(), "Temporary Internet Files");
+        private static readonly string CacheFolder = Path.Combine(Path.GetTempPath(), "Temporary Internet Files");
 
         /// <summary>
         /// Identifies the load in progress; a load whose token is no longer current has been stopped.
