@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using Microsoft.Win32;
 using Xunit;
 
@@ -39,6 +42,25 @@ namespace Galsavo.LatencySimulator.Tests
             InstallUtil("/u ");
             Assert.DoesNotContain(guid, Registry.ClassesRoot.OpenSubKey("CLSID").GetSubKeyNames());
             Assert.DoesNotContain(guid, Registry.LocalMachine.OpenSubKey("Software\\Classes\\CLSID").GetSubKeyNames());
+        }
+
+        [Fact]
+        public void Uninstalling_WhereDeletingThroughClassesRootRemovedTheMachineKey_ClearsTheCacheWithNoError()
+        {
+            // On Windows, HKCR shows the machine's Software\Classes, so deleting the CLSID key through
+            // HKCR leaves none under HKLM; Mono keeps the two apart, so only the HKCR copy is written here.
+            string guid = typeof(LatencyToolbar).GUID.ToString("B");
+            Registry.ClassesRoot.CreateSubKey("CLSID\\" + guid).Close();
+            RegistryKey cache = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Discardable\\PostSetup\\Component Categories\\{00021493-0000-0000-C000-000000000046}\\Enum");
+            cache.SetValue("Implementing", new byte[] { 1 });
+
+            // As installutil /u does. A failure shows a message box, which waits for a click.
+            MethodInfo afterUninstall = typeof(ToolbarInstaller).GetMethod("OnAfterUninstall", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread uninstall = new Thread(() => afterUninstall.Invoke(new ToolbarInstaller(), new object[] { new Hashtable() })) { IsBackground = true };
+            uninstall.Start();
+            Assert.True(uninstall.Join(20000));
+            Assert.DoesNotContain(guid, Registry.ClassesRoot.OpenSubKey("CLSID").GetSubKeyNames());
+            Assert.Null(cache.GetValue("Implementing"));
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Galsavo.LatencySimulator
 
                 // Band objects can also be loaded by the Windows shell. There the toolbar is
                 // disabled, and StartSimulation and StopSimulation return without doing anything.
-                if (Process.GetCurrentProcess().MainModule.ModuleName == "explorer.exe")
+                if (string.Equals(Process.GetCurrentProcess().MainModule.ModuleName, "explorer.exe", StringComparison.OrdinalIgnoreCase))
                 {
                     Enabled = false;
                     _hostIsWindowsExplorer = true;

@@ -194,10 +194,11 @@ namespace Galsavo.LatencySimulator
                 rkIEToolbar.DeleteValue(guid, false);
             }
 
-            // DeleteSubKeyTree throws when the key is missing. That skips the HKLM delete and the
-            // cache clear, and ends in the message box shown by OnAfterUninstall.
+            // The HKCR delete throws when the key is missing. That skips the HKLM delete and the
+            // cache clear, and ends in the message box shown by OnAfterUninstall. Deleting through
+            // HKCR may already have removed the HKLM key, so a missing one there is no error.
             Registry.ClassesRoot.CreateSubKey("CLSID").DeleteSubKeyTree(guid);
-            Registry.LocalMachine.CreateSubKey("SOFTWARE\\Classes\\CLSID").DeleteSubKeyTree(guid);
+            Registry.LocalMachine.CreateSubKey("SOFTWARE\\Classes\\CLSID").DeleteSubKeyTree(guid, false);
             ForceExplorerExtensionsCacheClear();
         }
 

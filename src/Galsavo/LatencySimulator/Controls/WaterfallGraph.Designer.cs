@@ -138,7 +138,7 @@ namespace Galsavo.LatencySimulator.Controls {
                         index++;
                     }
 
-                    int newheight = firstByteToLastByte.Count * (BarHeight + 1);
+                    int newheight = index * (BarHeight + 1);
 
                     if (Height != newheight && newheight > 1)
                         Height = newheight;
