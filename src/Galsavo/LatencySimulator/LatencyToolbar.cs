@@ -13,7 +13,7 @@ namespace Galsavo.LatencySimulator
 	/// <summary>
 	/// IE Toolbar host window.
 	/// </summary>
-	[Guid("4D02E7E6-5930-4b51-B9B0-9F21B3789412")]
+	[Guid(Constants.ToolbarGuid)]
 	[BandObject("Galsavo Latency Simulator", BandObjectStyle.Vertical, HelpText="Galsavo Latency Simulator")]
     public partial class LatencyToolbar : BandObject
 	{
