@@ -92,10 +92,10 @@ namespace Galsavo.LatencySimulator {
             // Distance is in miles: times 1.609 for kilometres, doubled for the round trip, scaled
             // by indirection, then metres divided by the speed of light. With 1000 miles and
             // factor 1, that is 3,218,000 m, or about 0.0107 s.
-            double miles = ((Distance * 1.609 * 2) * indirection * 1000) / 299792458;
+            double distanceSeconds = ((Distance * 1.609 * 2) * indirection * 1000) / 299792458;
             // Size in bytes becomes kilobits, so Bandwidth is in kilobits per second. With 102400
             // bytes at 800, that is 800 kb, or 1 s.
-            double seconds = miles + ((((double)size / (double)1024) * 8) / Bandwidth);
+            double seconds = distanceSeconds + ((((double)size / 1024) * 8) / Bandwidth);
 
             // Truncated to whole milliseconds.
             return (int)(seconds * 1000);
