@@ -286,12 +286,12 @@ namespace Galsavo.LatencySimulator
             _comUtilLibThreadCount++;
                 if (HttpLog.ContainsKey(sURL))
                 {
-                    HttpRequestResponsePair re = HttpLog[sURL];
+                    HttpRequestResponsePair req = HttpLog[sURL];
 
                     Debug.WriteLine("DataFullyRead " + sURL);
                     // Overwrites the last-byte time set in OnResponse with the time all data was
                     // read.
-                    re.ResponseLastByte = DateTime.Now;
+                    req.ResponseLastByte = DateTime.Now;
 
                     if (ResponseReceived != null)
                         ResponseReceived(this, null);
